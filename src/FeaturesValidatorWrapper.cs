@@ -2,6 +2,7 @@ using System;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 
 using ManagedConfig;
@@ -19,6 +20,16 @@ public partial class FeaturesValidator : IFeaturesValidator, ILicenseManager, ID
 	string currentLicenseKey = "";
 
 	IRSManagedLicenseManagerListener licenseManagerListener;
+
+	public unsafe FeaturesValidator()
+	{
+		m_pLicenseManager = NativeHeap.New<CRSLicenseManagerImpl>();
+	}
+
+	~FeaturesValidator()
+	{
+		Dispose(false);
+	}
 
 	private void DisposeManaged()
 	{
@@ -46,6 +57,35 @@ public partial class FeaturesValidator : IFeaturesValidator, ILicenseManager, ID
 	public unsafe void getLicensesInfo(int* count, int* maxRegType)
 	{
 		*count = (m_pLicenseManager->getLicensesList(null, maxRegType));
+	}
+
+	/// <summary>
+	/// The highest registration type comes first.
+	/// </summary>
+	public unsafe List<LicenseDetailedInfo> getLicensesDetailedListSorted()
+	{
+		List<LicenseDetailedInfo> licensesList = new List<LicenseDetailedInfo>();
+		int maxRegType;
+		m_pLicenseManager->getLicensesList(licensesList, &maxRegType);
+		return licensesList.OrderByDescending(licenseInfo => licenseInfo.regtype).ToList();
+	}
+
+	public unsafe int getMaxLicenseRegistration()
+	{
+		int count, maxRegType;
+		getLicensesInfo(&count, &maxRegType);
+		return maxRegType;
+	}
+
+	private bool isCodecFeature(EnumTormeraFeatures feature)
+	{
+		return feature == EnumTormeraFeatures.eTormeraFeatureMp3Encoder || feature == EnumTormeraFeatures.eTormeraFeatureAacEncoder;
+	}
+
+	public void ShowLicenseDialogOnAppStartOrExit(bool appStart)
+	{
+		if (IsDemoLicense())
+			TormeraGUICallbacks.Action_ShowLicenseDialog(appStart);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]

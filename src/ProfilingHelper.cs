@@ -29,6 +29,11 @@ class ProfilingHelper : IDisposable
 		m_preloadCompletedElapsedTicks = 0;
 	}
 
+	public unsafe void StartShowDialogProfiling()
+	{
+		showDialogScopedTrace = ScopedTrace.Start(mainEnteredTimeStamp);
+	}
+
 	private void DisposeManaged()
 	{
 		DisposeUnmanaged();

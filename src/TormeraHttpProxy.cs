@@ -27,6 +27,20 @@ public partial class TormeraHttpProxy : ITormeraHttpProxy
 		EnsureProxyIsRecentEnough();
 	}
 
+	/// <summary>
+	/// The system's proxy is read again when it is a minute old.
+	/// </summary>
+	void EnsureProxyIsRecentEnough()
+	{
+		ulong now = (ulong)(DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond);
+		if (lastProxyCheck == 0 || now - lastProxyCheck >= 60000)
+		{
+			currentTormeraProxyString = CRSModuleBasedNativeExports.getSystemHttpProxy();
+			Uri.TryCreate(currentTormeraProxyString, UriKind.Absolute, out currentTormeraProxyUri);
+			lastProxyCheck = now;
+		}
+	}
+
 	public virtual ICredentials Credentials
 	{
 		get

@@ -13,6 +13,16 @@ class TormeraViewImpl : TormeraView
 
 	private eTormeraViews viewType;
 
+	public TormeraViewImpl()
+	{
+		viewType = (eTormeraViews)VerifyCurrentInstalledView();
+	}
+
+	public override eTormeraViews ActiveTormeraView
+	{
+		get { return viewType; }
+	}
+
 	/// <summary>
 	/// The installer view wins over the stored config view, and 0 is used when neither passes
 	/// validateView.

@@ -29,6 +29,28 @@ namespace SyvoNix
 		ILicenseManager licenseManager;
 		
 		unsafe CJobSectionManager*          m_pJobSectionManager;
+
+		public unsafe KernelComponents()
+		{
+			featuresValidator = new FeaturesValidator();
+			licenseManager = featuresValidator;
+			m_pTormeraHelp = NativeHeap.New<CTormeraHelp>();
+			m_pJobSectionManager = NativeHeap.New<CJobSectionManager>();
+		}
+
+		public unsafe void CopyHelpFiles(eTormeraViews view)
+		{
+			m_pTormeraHelp->copyHelpFiles(view);
+		}
+
+		unsafe void cleanupGlobalDownloader()
+		{
+			if (m_pGlobalDownloaderSP != null)
+			{
+				NativeHeap.Delete(m_pGlobalDownloaderSP);
+				m_pGlobalDownloaderSP = null;
+			}
+		}
 		
 		/// <summary>
 		/// Capture core is added before this component, and encoding profiles after it; TV player

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 using System.Windows.Interop;
 
 using TormeraComponents;
@@ -13,9 +14,6 @@ using BaseServices_NET.Tormera;
 using log4net;
 using TormeraTray;
 using RSControls.Notifications;
-using GlobalPlayer;
-using BelsaTra.Utils.Metrics.Profiling;
-using ATLClone.TagLib_IOStreamAbstraction;
 using BelsaTra.Utils;
 using BelsaTra.Tormera;
 using BelsaTra.Tormera.CrashHandler;
@@ -58,6 +56,60 @@ namespace SyvoNix
         unsafe CTormeraCmdLineParser* m_pCommandLine;
 
         TormeraTrayNotifier tormeraTrayNotifier = null;
+
+        int m_ticksAtStartup;
+        bool exitAfterCommandLineProcessing = false;
+        Task startUdeTask;
+        TormeraComponentsList tormeraComponentsList;
+        TormeraWpfWindow tormeraWpfWindow;
+
+        public unsafe ManagedKernel()
+        {
+            kernel = new KernelComponents();
+            tormeraInterfacesImpl = new TormeraInterfaces(this);
+            tormeraInterfacesImpl.m_pTormeraManagerImpl = TormeraManagerImpl.Create();
+            tormeraComponentsList = new TormeraComponentsList();
+            tormeraTrayNotifier = new TormeraTrayNotifier();
+            tormeraWpfWindow = new TormeraWpfWindow();
+            m_pTormeraDiskSpaceChecker = NativeHeap.New<CTormeraDiskSpaceChecker>();
+        }
+
+        /// <summary>
+        /// Hands the interfaces registry to every registered component.
+        /// </summary>
+        public void InitializeComponents()
+        {
+            foreach (ITormeraComponent comp in tormeraComponentsList)
+            {
+                comp.getInterfaces(tormeraInterfacesImpl);
+            }
+        }
+
+        public void Shutdown()
+        {
+            if (startUdeTask != null) startUdeTask.Wait();
+            m_profilingHelper.NotifyShutdown();
+            m_profilingHelper.Dispose();
+            foreach (ITormeraComponent comp in tormeraComponentsList)
+            {
+                comp.uninitializeComponent();
+            }
+            kernel.featuresValidator.Dispose();
+        }
+
+        /// <summary>
+        /// The new view is already in the config; restarting the app is the GUI's.
+        /// </summary>
+        public void onActiveViewChanged(TormeraViewType view, bool allowRestartApp)
+        {
+            TormeraViewImpl.CreateTormeraViewImpl();
+            kernel.CopyHelpFiles(TormeraView.Instance.ActiveTormeraView);
+        }
+
+        void StartUDESessionImpl()
+        {
+            UDESession.Start();
+        }
 
         /// <summary>
         /// Must run before StartShowDialogInitProfiling, which uses m_profilingHelper without a
@@ -125,6 +177,11 @@ namespace SyvoNix
             // The tab is sent as the lowercased enum name of the current selection.
             string s_TabParam = string.Format("tab={0}", MainWndStatus.Instance.CurrentTabSelection.ToString().ToLower());
             return s_TabParam;
+        }
+
+        string Get_VersionParam_for_Link_Url()
+        {
+            return string.Format("version={0}", typeof(ManagedKernel).Assembly.GetName().Version);
         }
 
         string Get_LanguageParam_for_Link_Url()

@@ -231,5 +231,11 @@ namespace SyvoNix
 		{
 			m_pGlobalPlayer = null;
 		}
+
+		public unsafe void InitGlobalPlayer(IntPtr tormeraManager)
+		{
+			TormeraManagerImpl* pTormeraManager = (TormeraManagerImpl*)tormeraManager;
+			m_pGlobalPlayer = pTormeraManager == null ? null : pTormeraManager->m_pGlobalPlayer;
+		}
 	}
 }

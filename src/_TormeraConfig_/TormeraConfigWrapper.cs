@@ -49,6 +49,11 @@ namespace _TormeraConfig_
 			GC.SuppressFinalize(this);
 		}
 	};
+
+	class AutoRipConfig : IAutoRipConfig { }
+	class CaptureBackendConfig : ICaptureBackendConfig { }
+	class CaptureAudioConfig : ICaptureAudioConfig { }
+	class CaptureVideoConfig : ICaptureVideoConfig { }
 }
 
 public partial class TormeraConfigImpl : RSConfigWrapper, IDisposable
@@ -68,9 +73,35 @@ public partial class TormeraConfigImpl : RSConfigWrapper, IDisposable
 	ICaptureVideoConfig             m_captureVideoConfig;
 	unsafe CDummyRSConfigListener*  m_pListener;
 
+	public unsafe TormeraConfigImpl()
+	{
+		commonConfig = ManagedConfig.CommonConfig.Instance;
+		m_pRSConfig = NativeHeap.New<RSConfig>();
+		m_pModuleInfo = NativeHeap.New<CRSModule>();
+		m_pListener = NativeHeap.New<CDummyRSConfigListener>();
+	}
+
+	~TormeraConfigImpl()
+	{
+		Dispose(false);
+	}
+
 	private void DisposeManaged()
 	{
 		DisposeUnmanaged();
+	}
+
+	private unsafe void DisposeUnmanaged()
+	{
+		if (m_pRSConfig != null)
+		{
+			NativeHeap.Delete(m_pRSConfig);
+			NativeHeap.Delete(m_pModuleInfo);
+			NativeHeap.Delete(m_pListener);
+			m_pRSConfig = null;
+			m_pModuleInfo = null;
+			m_pListener = null;
+		}
 	}
 
 	/// <summary>

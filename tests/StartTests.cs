@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using Xunit;
+
+public class StartTests
+{
+	/// <summary>
+	/// Runs the action and returns what the stand-ins printed meanwhile.
+	/// </summary>
+	internal static string Printed(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return printed.ToString();
+	}
+
+	[Fact]
+	public void MainStartsAndShutsDownInOrder()
+	{
+		int exitCode = -1;
+		string printed = Printed(() => exitCode = Program.Main());
+
+		Assert.Equal(0, exitCode);
+		string[] steps = { "[crash handler] installed", "[dialog] licence dialog on app start", "[tray] notifier started",
+			"[tray] notifier stopped", "[dialog] licence dialog on app exit", "[crash handler] state Shutdown", "[trace] completed" };
+		int at = 0;
+		foreach (string step in steps)
+		{
+			at = printed.IndexOf(step, at, StringComparison.Ordinal);
+			Assert.True(at >= 0, step + " missing or out of order in:\n" + printed);
+		}
+		Assert.Contains("[ude] session started", printed);
+	}
+}
