@@ -1,27 +1,13 @@
 using System;
-using System.IO;
 using Xunit;
 
 public class StartTests
 {
-	/// <summary>
-	/// Runs the action and returns what the stand-ins printed meanwhile.
-	/// </summary>
-	internal static string Printed(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter printed = new StringWriter();
-		Console.SetOut(printed);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return printed.ToString();
-	}
-
 	[Fact]
 	public void MainStartsAndShutsDownInOrder()
 	{
 		int exitCode = -1;
-		string printed = Printed(() => exitCode = Program.Main());
+		string printed = KernelTest.Printed(() => exitCode = Program.Main());
 
 		Assert.Equal(0, exitCode);
 		string[] steps = { "[crash handler] installed", "[dialog] licence dialog on app start", "[tray] notifier started",
