@@ -62,5 +62,5 @@ namespace BelsaTra.Utils
 
 namespace BelsaTra.Tormera.CrashHandler
 {
-	public enum TormeraState { Running, Shutdown }
+	public enum TormeraState { Shutdown }
 }

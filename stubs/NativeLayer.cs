@@ -42,7 +42,6 @@ public unsafe struct CRSLicenseManagerImpl
 	/// </summary>
 	public IRSManagedLicenseManagerListener m_licenseManagerListener
 	{
-		get { return m_hLicenseManagerListener == IntPtr.Zero ? null : (IRSManagedLicenseManagerListener)GCHandle.FromIntPtr(m_hLicenseManagerListener).Target; }
 		set
 		{
 			if (m_hLicenseManagerListener != IntPtr.Zero)
