@@ -19,8 +19,8 @@ namespace TormeraComponents
 		public abstract void StartTormeraNotifier();
 		public abstract void OnTormeraNotifierReady(IntPtr hWnd);
 		public abstract void StopTormeraNotifier();
-		public abstract void addTormeraNotifierListener(ITormeraNotifierListener A_0);
-		public abstract void removeTormeraNotifierListener(ITormeraNotifierListener A_0);
+		public abstract void addTormeraNotifierListener(ITormeraNotifierListener listener);
+		public abstract void removeTormeraNotifierListener(ITormeraNotifierListener listener);
 		public abstract ITormeraInterfaces GetTormeraInterfaces();
 		public abstract InterfacesCollector GetTormeraInterfacesCollector();
 		public abstract void OnPingWarning();

@@ -401,21 +401,21 @@ namespace SyvoNix
             }
         }
 
-        public override void addTormeraNotifierListener(ITormeraNotifierListener A_0)
+        public override void addTormeraNotifierListener(ITormeraNotifierListener listener)
         {
             if(tormeraTrayNotifier != null)
             {
-                tormeraTrayNotifier.addListener(A_0);
+                tormeraTrayNotifier.addListener(listener);
             }
         }
 
        
 
-        public override void removeTormeraNotifierListener(ITormeraNotifierListener A_0)
+        public override void removeTormeraNotifierListener(ITormeraNotifierListener listener)
         {
             if (tormeraTrayNotifier != null)
             {
-                tormeraTrayNotifier.removeListener(A_0);
+                tormeraTrayNotifier.removeListener(listener);
             }
         }
 
