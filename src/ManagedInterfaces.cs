@@ -114,10 +114,10 @@ namespace ManagedInterfaces
         void setAutoRipper4TrackCutRealignmentManager(IAutoRipper4TrackCutRealignmentManager ripper);
         void setPostProcessing(IPostProcessing postProcessing);
         void setCaptureCoreManaged(ICaptureCoreManaged captureCoreManaged);
-        void setMusicOrganizerManaged(IMusicOrganizerManaged mobl);
-        void setFeaturesValidator(IFeaturesValidator fv);
-        void setLicenseManager(ILicenseManager lm);
-        void setTormeraLogin(ITormeraLogin al);
+        void setMusicOrganizerManaged(IMusicOrganizerManaged musicOrganizerManaged);
+        void setFeaturesValidator(IFeaturesValidator featuresValidator);
+        void setLicenseManager(ILicenseManager licenseManager);
+        void setTormeraLogin(ITormeraLogin tormeraLogin);
         void setMediaDetector(IMediaDetector mediaDetector);
         void setConverterTrackCollectionAdder(IConverterTrackCollectionAdder converterTrackCollectionAdder);
         void setConverterService(IConverterService converterService);

@@ -173,24 +173,24 @@ namespace SyvoNix
 			captureCoreManagedInterface = captureCoreManaged;
 		}
 		
-		public virtual void setMusicOrganizerManaged(IMusicOrganizerManaged mobl)
+		public virtual void setMusicOrganizerManaged(IMusicOrganizerManaged musicOrganizerManaged)
 		{
-			musicOrganizerManaged = mobl;
+			this.musicOrganizerManaged = musicOrganizerManaged;
 		}
 
-		public virtual void setFeaturesValidator(IFeaturesValidator fv)
+		public virtual void setFeaturesValidator(IFeaturesValidator featuresValidator)
 		{
-			featuresValidatorInterface = fv;
+			featuresValidatorInterface = featuresValidator;
 		}
 
-		public virtual void setLicenseManager(ILicenseManager lm)
+		public virtual void setLicenseManager(ILicenseManager licenseManager)
 		{
-			licenseManagerInterface = lm;
+			licenseManagerInterface = licenseManager;
 		}
 
-		public virtual void setTormeraLogin(ITormeraLogin al)
+		public virtual void setTormeraLogin(ITormeraLogin tormeraLogin)
 		{
-			tormeraLoginInterface = al;
+			tormeraLoginInterface = tormeraLogin;
 		}
 
 		public virtual void setMediaDetector(IMediaDetector mediaDetector)
