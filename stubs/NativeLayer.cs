@@ -141,7 +141,7 @@ public struct CDummyRSConfigListener { }
 
 namespace boost
 {
-	public struct ep { }
+	public struct shared_ptr { }
 }
 
 namespace BelsaTra.BaseServices.DebugUtils

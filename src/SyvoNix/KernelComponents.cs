@@ -17,7 +17,7 @@ namespace SyvoNix
 		unsafe CFingerprintManager*         m_pFingerprintManager;
 		unsafe CAutotagger*                 m_pAutotagger;
 		unsafe CDriverOnDemandManager*      m_pDriverOnDemandManager;
-		unsafe ep*				            m_pGlobalDownloaderSP;
+		unsafe shared_ptr*                  m_pGlobalDownloaderSP;
 		unsafe CTormeraHelp*                m_pTormeraHelp;
 
 		PluginsManager.PluginsManagerComponent pluginsManagerComponent;
