@@ -168,15 +168,13 @@ namespace SyvoNix
         {
             // Treats the address 12 bytes past the start of the manager object as the skin parsers
             // manager, so it depends on that exact native layout.
-            CSkinParsersManager *pSPManager = (CSkinParsersManager*)((byte*)GetTormeraManager() + 12);
-            return pSPManager;
+            return (CSkinParsersManager*)((byte*)GetTormeraManager() + 12);
         }
 
         string Get_TabParam_for_Link_Url()
         {
             // The tab is sent as the lowercased enum name of the current selection.
-            string s_TabParam = string.Format("tab={0}", MainWndStatus.Instance.CurrentTabSelection.ToString().ToLower());
-            return s_TabParam;
+            return string.Format("tab={0}", MainWndStatus.Instance.CurrentTabSelection.ToString().ToLower());
         }
 
         string Get_VersionParam_for_Link_Url()
@@ -194,9 +192,7 @@ namespace SyvoNix
             if (s_LanguageParam != @"de" && s_LanguageParam != @"en")
                 s_LanguageParam = @"en";
 
-            string s_Language = string.Format("lang={0}", s_LanguageParam);
-
-            return s_Language;
+            return string.Format("lang={0}", s_LanguageParam);
         }
 
         string Get_TopicParam_for_Link_Url(bool isStartPageRequest)
@@ -211,9 +207,7 @@ namespace SyvoNix
             {
                 s_Topic = @"main_gui";
             }
-            string s_TopicParam = string.Format("topic={0}", s_Topic);
-
-            return s_TopicParam;
+            return string.Format("topic={0}", s_Topic);
         }
 
         string Get_TargetParam_for_Link_Url(bool isTutorialRequest)
@@ -229,22 +223,18 @@ namespace SyvoNix
                 s_Target = @"whats_new";
             }
 
-            string s_TargetParam = string.Format("target={0}", s_Target);
-
-            return s_TargetParam;
+            return string.Format("target={0}", s_Target);
         }
 
         string Get_ProductIdParam_for_Link_Url()
         {
             // The product ID is the numeric value of the active view enum, not its name.
-            string s_Id = string.Format("productid={0}", (int)TormeraView.Instance.ActiveTormeraView);
-            return s_Id;
+            return string.Format("productid={0}", (int)TormeraView.Instance.ActiveTormeraView);
         }
 
         string Get_RegTypeParam_for_Link_Url()
         {
-            string s_RegType = string.Format("regtype={0}", kernel.featuresValidator.getMaxLicenseRegistration());
-            return s_RegType;
+            return string.Format("regtype={0}", kernel.featuresValidator.getMaxLicenseRegistration());
         }
 
         string Get_PartnerIDParam_for_Link_Url()

@@ -121,8 +121,7 @@ namespace SyvoNix
 				// The helper is assigned only after InitGlobalPlayer returns, so an exception
 				// leaves the slot null and the next call tries again.
 				GlobalPlayerCLIHelper cliHelper = new GlobalPlayerCLIHelper();
-				IntPtr tormeraManager = getTormeraManager();
-				cliHelper.InitGlobalPlayer(tormeraManager);
+				cliHelper.InitGlobalPlayer(getTormeraManager());
 				gpCLIHelper = cliHelper;
 			}
 			return gpCLIHelper;
